@@ -237,7 +237,7 @@ namespace NordeLin {
             } catch (Exception) { return false; }
         }
 
-        static string SunucuKoku(Ayarlar ayarlar) {
+        internal static string SunucuKoku(Ayarlar ayarlar) {
             string a = ayarlar.SunucuAdresi;
             if (a == null || a.Trim().Length == 0) a = Ayarlar.VarsayilanSunucu;
             return a.Trim().TrimEnd('/');
