@@ -72,19 +72,18 @@ namespace NordeLin {
             while (sayfa.Controls.Count > 0) sayfa.Controls[0].Dispose();
             if ((sabitSayfa ?? (motor.OturumAcik ? "ana" : "giris")) == "giris") {
                 sayfa.Controls.Add(new Yuvarlakcik(Tasarim.PR, "N", 64));
-                sayfa.Controls.Add(Yazi("Telefonunuzdan gönderdiklerinizi bu bilgisayarda yazmak için oturum açın.", w, 9.5f));
+                sayfa.Controls.Add(new Label { Text = "Telefonunuzdan gönderdiklerinizi bu bilgisayarda yazmak için oturum açın.",
+                    AutoSize = true, MaximumSize = new Size(w, 0), Margin = new Padding(0, 12, 0, 6) });
                 sayfa.Controls.Add(Dugme("Oturum aç", motor.OturumAc, w));
             } else {
                 string hesap = motor.Hesap;
                 Panel ust = new Panel { Size = new Size(w, 48) };
                 ust.Controls.Add(new AvatarKutu(string.IsNullOrEmpty(hesap) ? null : hesap.Substring(0, 1).ToUpper(), 40));
-                Label ad = Yazi(hesap ?? "NordeLin", w - 52, 11f), durum = Yazi(motor.Durum, w - 52, 9f);
-                ad.Location = new Point(52, 2); durum.Location = new Point(52, 24); durum.ForeColor = Tasarim.Soluk;
-                ust.Controls.Add(ad); ust.Controls.Add(durum);
+                ust.Controls.Add(new Label { Text = (hesap ?? "NordeLin") + "\n" + motor.Durum, Location = new Point(52, 6), AutoSize = true });
                 sayfa.Controls.Add(ust);
                 if (!motor.Baglandi || !motor.TelefonVar)
-                    sayfa.Controls.Add(new UyariKutu(!motor.Baglandi ? "Sunucuya ulaşılamıyor. Bağlantı gelince kendiliğinden sürer."
-                        : "Telefon bağlı değil. Yazmak için önce telefonunuzu bağlayın.", w));
+                    sayfa.Controls.Add(new UyariKutu(!motor.Baglandi ? "Sunucuya ulaşılamıyor; bağlantı gelince sürer."
+                        : "Telefon bağlı değil.", w));
                 sayfa.Controls.Add(Anahtar("Telefondan geleni yaz", yazici.Acik, w, a => yazici.Acik = a));
                 sayfa.Controls.Add(Anahtar("Windows ile başlat", ayarlar.WindowsIleBaslat, w, a => {
                     ayarlar.WindowsIleBaslat = a; ayarlar.Kaydet();
@@ -95,10 +94,6 @@ namespace NordeLin {
                 sayfa.Controls.Add(Dugme("Destek talebi aç", motor.DestekAc, w));
             }
             sayfa.ResumeLayout();
-        }
-
-        static Label Yazi(string metin, int w, float pt) {
-            return new Label { Text = metin, AutoSize = true, MaximumSize = new Size(w, 0), Font = Tasarim.Metin(pt, false), Margin = new Padding(0, 6, 0, 6) };
         }
 
         static Button Dugme(string metin, Action tik, int w) {
@@ -112,7 +107,7 @@ namespace NordeLin {
             Panel p = new Panel { Size = new Size(w, 30), Margin = new Padding(0, 6, 0, 0) };
             AnahtarKutusu k = new AnahtarKutusu(acik) { Location = new Point(w - 44, 4), AccessibleName = metin };
             k.Degisti += degisti;
-            p.Controls.Add(Yazi(metin, w - 52, 9.5f));
+            p.Controls.Add(new Label { Text = metin, Location = new Point(0, 6), AutoSize = true });
             p.Controls.Add(k);
             return p;
         }

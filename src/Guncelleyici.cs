@@ -20,7 +20,7 @@ namespace NordeLin {
         }
 
         internal void Baslat() {
-            // KapanmaGerekli, Baslat'ı çağıran (arayüz) iş parçacığında çalışır
+            // KapanmaGerekli arayüz iş parçacığında çalışır
             baglam = SynchronizationContext.Current;
             zamanlayici.Change(IlkBeklemeMs, AralikMs);
         }
@@ -35,9 +35,8 @@ namespace NordeLin {
                 if (File.Exists(exe + ".eski")) File.Delete(exe + ".eski");
                 File.Move(exe, exe + ".eski");
                 File.Move(exe + ".yeni", exe);
-                ProcessStartInfo bilgi = new ProcessStartInfo(exe, (argumanlar ?? Program.YenidenAcmaArgumanlari()) + " --guncellendi-eski " + surum);
-                bilgi.WorkingDirectory = Path.GetDirectoryName(exe);
-                using (Process.Start(bilgi)) { }
+                using (Process.Start(new ProcessStartInfo(exe, (argumanlar ?? Program.YenidenAcmaArgumanlari()) + " --guncellendi-eski " + surum)
+                    { WorkingDirectory = Path.GetDirectoryName(exe) })) { }
                 zamanlayici.Change(Timeout.Infinite, Timeout.Infinite);
                 if (baglam != null) baglam.Post(_ => Kapan(), null); else Kapan();
             } catch (Exception) { } // bir sonraki denetimde yeniden denenir

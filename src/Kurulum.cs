@@ -10,17 +10,12 @@ namespace NordeLin {
 
     internal sealed class YerlesmeOrtami {
         internal string Exe, KaliciKlasor, Masaustu, BaslatMenusu, Sunucu, GomuluSunucu, Surum;
-        internal IKayitDefteri Kayit;
-        internal bool WindowsIleBaslat;
-        internal DateTime Bugun;
+        internal IKayitDefteri Kayit; internal bool WindowsIleBaslat; internal DateTime Bugun;
     }
 
     internal sealed class YerlesmeSonucu { internal string YeniExe; }
 
-    internal sealed class KaldirmaOrtami {
-        internal IKayitDefteri Kayit;
-        internal Action CalisaniKapat, SunucudaCikis;
-    }
+    internal sealed class KaldirmaOrtami { internal IKayitDefteri Kayit; internal Action CalisaniKapat, SunucudaCikis; }
 
     internal sealed class KaldirmaPlani { internal string Komut; }
 
@@ -120,9 +115,7 @@ namespace NordeLin {
         }
 
         internal static void GizliKomut(string komut) {
-            ProcessStartInfo bilgi = new ProcessStartInfo("cmd.exe", "/c " + komut);
-            bilgi.UseShellExecute = false; bilgi.CreateNoWindow = true; bilgi.WindowStyle = ProcessWindowStyle.Hidden;
-            using (Process.Start(bilgi)) { }
+            using (Process.Start(new ProcessStartInfo("cmd.exe", "/c " + komut) { UseShellExecute = false, CreateNoWindow = true })) { }
         }
 
         internal static void SunucudaOturumuKapat(string kok, string gizli, int ms) {

@@ -18,7 +18,7 @@ namespace NordeLin {
 
         static Button Dugme(string metin, DialogResult sonuc, int x, Color renk) {
             Button b = new Button { Text = metin, DialogResult = sonuc, Location = new Point(x, 105), Size = new Size(90, 30) };
-            b.FlatStyle = FlatStyle.Flat; b.BackColor = renk; b.FlatAppearance.BorderColor = Tasarim.PR;
+            b.FlatStyle = FlatStyle.Flat; b.BackColor = renk;
             return b;
         }
     }

@@ -8,9 +8,8 @@ def secenek(ad, varsayilan):
     return args[args.index(ad) + 1] if ad in args else varsayilan
 surum, exe = secenek("--surum", "0.5.8"), secenek("--exe", None)
 port = int(args[0]) if args and not args[0].startswith("--") else 8080
-bekleyen = {}      # oturum açma kodu -> henüz alınmamış oturum
-cihazlar = {}      # oturum -> hesap ve sıradaki parçalar
-telefon = [False]  # eşleşmiş telefon
+bekleyen, cihazlar = {}, {}  # oturum açma kodu -> alınmamış oturum; oturum -> hesap ve sıradaki parçalar
+telefon = [False]
 
 class Isleyici(BaseHTTPRequestHandler):
     def cevap(self, kod, govde=b"", tur="text/plain; charset=utf-8"):
@@ -22,7 +21,7 @@ class Isleyici(BaseHTTPRequestHandler):
         self.wfile.write(govde)
 
     def sayfa(self, metin):
-        self.cevap(200, "<html><body><h1>NordeLin</h1><p>%s</p></body></html>" % metin, "text/html; charset=utf-8")
+        self.cevap(200, "<html><body><p>NordeLin: %s</p></body></html>" % metin, "text/html; charset=utf-8")
 
     def oturum(self):
         a = self.headers.get("Authorization", "")
@@ -32,9 +31,8 @@ class Isleyici(BaseHTTPRequestHandler):
         yol, _, sorgu = self.path.partition("?")
         q = dict(urllib.parse.parse_qsl(sorgu))
         if yol == "/giris" and q.get("kod"):
-            j = uuid.uuid4().hex
-            cihazlar[j] = {"hesap": "Deneme Hesabı", "cihaz": q.get("cihaz"), "parcalar": []}
-            bekleyen[q["kod"]] = j
+            bekleyen[q["kod"]] = j = uuid.uuid4().hex
+            cihazlar[j] = {"hesap": "Deneme Hesabı", "parcalar": []}
             self.sayfa("%s oturum açtı." % q.get("cihaz"))
         elif yol == "/api/oturum":
             j = bekleyen.pop(q.get("kod"), None)
@@ -46,10 +44,8 @@ class Isleyici(BaseHTTPRequestHandler):
             c = cihazlar[j]
             p, c["parcalar"] = c["parcalar"], []
             self.cevap(200, json.dumps({"hesap": c["hesap"], "telefon": telefon[0], "parcalar": p}), "application/json")
-        elif yol == "/telefon":
-            telefon[0] = True
-            self.sayfa("Telefon bağlandı.")
-        elif yol in ("/panel", "/destek"):
+        elif yol in ("/telefon", "/panel", "/destek"):
+            telefon[0] = telefon[0] or yol == "/telefon"
             self.sayfa(yol[1:])
         elif yol == "/api/surum":
             self.cevap(200, surum)

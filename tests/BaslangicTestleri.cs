@@ -5,7 +5,11 @@ using System.Windows.Forms;
 using Xunit;
 
 namespace NordeLin.Tests {
-    public class BaslangicTestleri {
+    public class BaslangicTestleri : ProfilTesti {
+        readonly Motor motor;
+
+        public BaslangicTestleri() { motor = new Motor(ayarlar, yazici); }
+
         [Fact]
         public void ArgumanlarCozulurVeKalanlarYenidenAcilistaGecer() {
             AcilisArgumanlari a = AcilisArgumanlari.Coz(new[] { "--tepsi", "--kuru", "--klasor", "P r", "--guncellendi-eski", "0.5.7",
@@ -18,8 +22,7 @@ namespace NordeLin.Tests {
 
         [Fact]
         public void AyarlarKaydedilipYuklenirVeEksikAnahtarYukseltilir() {
-            Ayarlar.Klasor = Yardim.Gecici();
-            Assert.True(Ayarlar.Yukle().Yukseltildi);
+            Assert.True(ayarlar.Yukseltildi);
             File.WriteAllText(Path.Combine(Ayarlar.Klasor, "ayarlar.ini"), "SunucuAdresi=https://ornek\r\nYazmaAcik=False\r\n");
             Ayarlar a = Ayarlar.Yukle();
             Assert.True(a.Yukseltildi && a.WindowsIleBaslat && !a.YazmaAcik);
@@ -30,22 +33,12 @@ namespace NordeLin.Tests {
             Assert.Equal("https://ornek", b.SunucuAdresi);
         }
 
-        static AnaForm Pencere(bool tepsi, out Motor motor, out Yazici yazici) {
-            Ayarlar.Klasor = Yardim.Gecici();
-            Ayarlar ayarlar = Ayarlar.Yukle();
-            yazici = new Yazici(ayarlar);
-            motor = new Motor(ayarlar, yazici);
-            return new AnaForm(ayarlar, motor, yazici, tepsi);
-        }
-
         [Fact]
         public void TepsiMenusuMotoruIzlerVeYazmayiDegistirir() {
-            Motor motor; Yazici yazici;
-            using (AnaForm form = Pencere(true, out motor, out yazici)) {
+            using (AnaForm form = new AnaForm(ayarlar, motor, yazici, true)) {
                 ToolStripItemCollection m = ((NotifyIcon)typeof(AnaForm).GetField("simge", BindingFlags.NonPublic | BindingFlags.Instance)
                     .GetValue(form)).ContextMenuStrip.Items;
-                Assert.False(form.Visible || m[3].Enabled);
-                Assert.True(form.Controls[0].Controls.OfType<Yuvarlakcik>().Any());
+                Assert.True(!form.Visible && !m[3].Enabled && form.Controls[0].Controls.OfType<Yuvarlakcik>().Any());
                 motor.Durum = "Bağlı"; motor.Baglandi = motor.OturumAcik = motor.TelefonVar = true;
                 Yardim.Bekle(() => m[0].Text == "NordeLin · Bağlı");
                 Assert.True(m[3].Enabled && !form.Controls[0].Controls.OfType<Yuvarlakcik>().Any());
@@ -61,8 +54,7 @@ namespace NordeLin.Tests {
 
         [Fact]
         public void WindowsIleBaslatAnahtariAyariVeCalistirDegeriniYazar() {
-            Motor motor; Yazici yazici;
-            using (AnaForm form = Pencere(false, out motor, out yazici)) {
+            using (AnaForm form = new AnaForm(ayarlar, motor, yazici, false)) {
                 form.GelistirmeSayfasi("ana");
                 AnahtarKutusu k = form.Controls[0].Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<AnahtarKutusu>())
                     .Single(a => a.AccessibleName == "Windows ile başlat");

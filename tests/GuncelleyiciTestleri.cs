@@ -6,17 +6,23 @@ namespace NordeLin.Tests {
     public class GuncelleyiciTestleri {
         static readonly string YeniExe = typeof(GuncelleyiciTestleri).Assembly.Location;
 
-        [Fact]
-        public void YeniSurumIndirilirEskisiSaklanirVeKapanmaIstenir() {
-            string exe = Path.Combine(Yardim.Gecici(), "NordeLin.exe");
+        // Runs the updater against the stand-in; true when it asked the program to close
+        static bool Guncelle(string exe, string surum) {
             File.WriteAllText(exe, "eski");
             bool kapan = false;
-            using (StubSunucu s = new StubSunucu("--surum 0.5.9 --exe \"" + YeniExe + "\""))
+            using (StubSunucu s = new StubSunucu("--surum " + surum + " --exe \"" + YeniExe + "\""))
             using (Guncelleyici g = new Guncelleyici(() => s.Kok, "0.5.8", exe, "--kuru")) {
                 g.KapanmaGerekli += (o, e) => kapan = true;
                 g.Baslat();
-                Yardim.Bekle(() => kapan, 20000);
+                if (surum == "0.5.8") Thread.Sleep(7000); else Yardim.Bekle(() => kapan, 20000);
             }
+            return kapan;
+        }
+
+        [Fact]
+        public void YeniSurumIndirilirEskisiSaklanirVeKapanmaIstenir() {
+            string exe = Path.Combine(Yardim.Gecici(), "NordeLin.exe");
+            Assert.True(Guncelle(exe, "0.5.9"));
             Assert.Equal("eski", File.ReadAllText(exe + ".eski"));
             Assert.Equal(File.ReadAllBytes(YeniExe), File.ReadAllBytes(exe));
         }
@@ -24,15 +30,7 @@ namespace NordeLin.Tests {
         [Fact]
         public void AyniSurumdeHicbirSeyOlmaz() {
             string exe = Path.Combine(Yardim.Gecici(), "NordeLin.exe");
-            File.WriteAllText(exe, "eski");
-            bool kapan = false;
-            using (StubSunucu s = new StubSunucu("--exe \"" + YeniExe + "\""))
-            using (Guncelleyici g = new Guncelleyici(() => s.Kok, "0.5.8", exe, "--kuru")) {
-                g.KapanmaGerekli += (o, e) => kapan = true;
-                g.Baslat();
-                Thread.Sleep(7000);
-            }
-            Assert.False(kapan || File.Exists(exe + ".eski"));
+            Assert.False(Guncelle(exe, "0.5.8") || File.Exists(exe + ".eski"));
             Assert.Equal("eski", File.ReadAllText(exe));
         }
     }

@@ -1,40 +1,43 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace NordeLin.Tests {
-    public class MotorTestleri {
-        static Motor Kur(string kok, out Yazici yazici, out string hedef) {
-            Ayarlar.Klasor = Yardim.Gecici();
-            Ayarlar ayarlar = Ayarlar.Yukle();
-            ayarlar.SunucuAdresi = kok;
+    public class MotorTestleri : ProfilTesti {
+        readonly string hedef;
+
+        public MotorTestleri() {
             hedef = Path.Combine(Ayarlar.Klasor, "hedef.txt");
-            yazici = new Yazici(ayarlar) { Kuru = true };
+            yazici.Kuru = true;
             yazici.GelistirmeHedef(hedef);
-            return new Motor(ayarlar, yazici);
         }
 
         [Fact]
         public void OturumAcilirTelefonBaglanirVeParcalarYazilir() {
             using (StubSunucu s = new StubSunucu()) {
-                Yazici yazici; string hedef;
-                Motor motor = Kur(s.Kok, out yazici, out hedef);
-                motor.TarayicidaAc = adres => { s.Iste(adres.Substring(s.Kok.Length)); return true; };
+                ayarlar.SunucuAdresi = s.Kok;
+                Motor motor = new Motor(ayarlar, yazici);
+                List<string> acilan = new List<string>();
+                motor.TarayicidaAc = adres => { acilan.Add(adres.Substring(s.Kok.Length)); s.Iste(acilan.Last()); return true; };
+                Motor.GelistirmeCihazAdi = "Masa Bilgisayarı";
                 motor.Baslat();
                 motor.OturumAc();
-                Yardim.Bekle(() => motor.OturumAcik && motor.Hesap == "Deneme Hesabı");
+                Yardim.Bekle(() => motor.OturumAcik && motor.Hesap == "Deneme Hesabı" && !motor.TelefonVar);
                 Assert.NotNull(Ayarlar.GizliOku());
-                Assert.False(motor.TelefonVar);
                 motor.TelefonBagla();
                 Yardim.Bekle(() => motor.TelefonVar && motor.Durum == "Bağlı");
                 s.Iste("/api/metin", "[{\"Metin\":\"merhaba\"},{\"Tus\":\"ENTER\"}]");
                 Yardim.Bekle(() => File.Exists(hedef) && File.ReadAllText(hedef) == "merhaba{ENTER}");
+                motor.PaneliAc();
+                motor.DestekAc();
+                Assert.EndsWith("&cihaz=Masa%20Bilgisayar%C4%B1", acilan[0]);
+                Assert.Equal(new[] { "/telefon", "/panel", "/destek" }, acilan.Skip(1));
             }
         }
 
         [Fact]
         public void YaziciOzelKarakterleriKacirirTuslariYazarVeKapaliykenYazmaz() {
-            Yazici yazici; string hedef;
-            Kur(null, out yazici, out hedef);
             yazici.Yaz(new Parca { Metin = "a+b^(c)%~{d}[e]" });
             yazici.Yaz(new Parca { Tus = "TAB" });
             yazici.Acik = false;
@@ -47,15 +50,12 @@ namespace NordeLin.Tests {
         public void ReddedilenOturumBirakilirVeSunucuGidinceBaglantiDuser() {
             Motor motor;
             using (StubSunucu s = new StubSunucu()) {
-                Ayarlar.Klasor = Yardim.Gecici();
-                Ayarlar.GizliYaz("taninmayan");
-                Ayarlar ayarlar = Ayarlar.Yukle();
                 ayarlar.SunucuAdresi = s.Kok;
-                motor = new Motor(ayarlar, new Yazici(ayarlar));
+                Ayarlar.GizliYaz("taninmayan");
+                motor = new Motor(ayarlar, yazici);
                 Assert.True(motor.OturumAcik);
                 motor.Baslat();
-                Yardim.Bekle(() => !motor.OturumAcik);
-                Assert.True(motor.Baglandi);
+                Yardim.Bekle(() => !motor.OturumAcik && motor.Baglandi);
                 Assert.Null(Ayarlar.GizliOku());
             }
             Yardim.Bekle(() => !motor.Baglandi && motor.Durum == "Sunucuya ulaşılamıyor");

@@ -15,9 +15,7 @@ using Xunit;
 namespace NordeLin.Tests {
     static class Yardim {
         internal static string Gecici() {
-            string d = Path.Combine(Path.GetTempPath(), "nordelin-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(d);
-            return d;
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nordelin-" + Guid.NewGuid().ToString("N"))).FullName;
         }
 
         // Pumps the window's messages while it waits
@@ -27,6 +25,18 @@ namespace NordeLin.Tests {
         }
 
         static void Main() { }
+    }
+
+    // Each test starts with settings of its own in a new folder
+    public abstract class ProfilTesti {
+        internal readonly Ayarlar ayarlar;
+        internal readonly Yazici yazici;
+
+        protected ProfilTesti() {
+            Ayarlar.Klasor = Yardim.Gecici();
+            ayarlar = Ayarlar.Yukle();
+            yazici = new Yazici(ayarlar);
+        }
     }
 
     // stubs/sunucu.py on a free port
@@ -56,7 +66,7 @@ namespace NordeLin.Tests {
         public string Oku(string anahtar, string ad) { string d; return D.TryGetValue(anahtar + "|" + ad, out d) ? d : null; }
         public void Yaz(string anahtar, string ad, string deger) { D[anahtar + "|" + ad] = deger; }
         public void Sil(string anahtar, string ad) {
-            foreach (string k in D.Keys.Where(k => ad == null ? k.StartsWith(anahtar + "|") : k == anahtar + "|" + ad).ToList()) D.Remove(k);
+            foreach (string k in D.Keys.Where(k => k.StartsWith(anahtar + "|" + ad)).ToList()) D.Remove(k);
         }
     }
 }
