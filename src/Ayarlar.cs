@@ -58,7 +58,7 @@ namespace NordeLin {
 
         internal void WindowsIleBaslatUygula() {
             IKayitDefteri kayit = new HkcuKayitDefteri();
-            if (WindowsIleBaslat) kayit.Yaz(Kurulum.CalistirAnahtari, "NordeLin", "\"" + Application.ExecutablePath + "\" --tepsi");
+            if (WindowsIleBaslat) Kurulum.CalistirYaz(kayit, Application.ExecutablePath);
             else kayit.Sil(Kurulum.CalistirAnahtari, "NordeLin");
         }
 

@@ -40,6 +40,8 @@ namespace NordeLin {
                 ? YerlesmeKarari.KaliciyiAc : YerlesmeKarari.Yerles;
         }
 
+        internal static void CalistirYaz(IKayitDefteri kayit, string exe) { kayit.Yaz(CalistirAnahtari, "NordeLin", "\"" + exe + "\" --tepsi"); }
+
         internal static string KayitliSurum(IKayitDefteri kayit) { return kayit.Oku(KaldirmaAnahtari, "DisplayVersion"); }
 
         internal static void KayitYaz(IKayitDefteri kayit, string exe, string surum, string sunucu, DateTime bugun) {
@@ -63,7 +65,7 @@ namespace NordeLin {
                 File.WriteAllText(Path.Combine(k, Kisayol),
                     "[InternetShortcut]\r\nURL=" + new Uri(yeni).AbsoluteUri + "\r\nIconFile=" + yeni + "\r\n");
             }
-            if (o.WindowsIleBaslat) o.Kayit.Yaz(CalistirAnahtari, "NordeLin", "\"" + yeni + "\" --tepsi");
+            if (o.WindowsIleBaslat) CalistirYaz(o.Kayit, yeni);
             KayitYaz(o.Kayit, yeni, o.Surum, string.IsNullOrEmpty(o.Sunucu) ? o.GomuluSunucu : o.Sunucu, o.Bugun);
             return new YerlesmeSonucu { YeniExe = yeni };
         }
