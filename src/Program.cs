@@ -232,7 +232,7 @@ namespace NordeLin {
                 // there, not in the launcher's folder.
                 bilgi.WorkingDirectory = Path.GetDirectoryName(exe);
                 bilgi.UseShellExecute = true;
-                using (System.Diagnostics.Process.Start(bilgi)) { }
+                using (Process.Start(bilgi)) { }
                 return true;
             } catch (Exception) { return false; }
         }

@@ -31,7 +31,7 @@ namespace NordeLin
             Tasarim.YuvarlakDoldur(g, r, 8f, Tasarim.Kar(Tasarim.WA, ark, 0.10f));
             Tasarim.YuvarlakCiz(g, r, 8f, Tasarim.Kar(Tasarim.WA, ark, 0.28f), 1f);
             Simge.Ciz(g, "warn", new RectangleF(12f, 10f, 17f, 17f), Tasarim.WA, 1.75f, 24f);
-            TextRenderer.DrawText(g, metin, Tasarim.Metin(9.5f, false), new Rectangle(38, 10, Width - 48, Height - 20), System.Drawing.Color.FromArgb(245, 223, 166), TextFormatFlags.WordBreak | TextFormatFlags.TextBoxControl | TextFormatFlags.NoPrefix);
+            TextRenderer.DrawText(g, metin, Tasarim.Metin(9.5f, false), new Rectangle(38, 10, Width - 48, Height - 20), Color.FromArgb(245, 223, 166), TextFormatFlags.WordBreak | TextFormatFlags.TextBoxControl | TextFormatFlags.NoPrefix);
         }
     }
 }
