@@ -28,26 +28,20 @@ namespace NordeLin {
         [STAThread]
         static void Main(string[] args) {
             AcilisArgumanlari aa = AcilisArgumanlari.Coz(args);
-            bool tepsi = aa.Tepsi;
-            bool kuru = aa.Kuru;
-            bool tasindi = aa.Tasindi;
-            string profil = aa.Klasor;
-            string sayfa = aa.Sayfa;
-            string sunucu = aa.Sunucu;
-            if (kuru && !string.IsNullOrEmpty(aa.CihazAdi)) Motor.GelistirmeCihazAdi = aa.CihazAdi;
+            if (aa.Kuru && !string.IsNullOrEmpty(aa.CihazAdi)) Motor.GelistirmeCihazAdi = aa.CihazAdi;
             GuncellendiEskiSurum = aa.GuncellendiEski;
             KurulduEskiExe = aa.KurulduEski;
             Argumanlar = aa.Kalanlar;
             if (aa.Kaldir) { Kaldir(aa.Sessiz); return; }
-            if (!string.IsNullOrEmpty(profil)) Ayarlar.Klasor = profil;
+            if (!string.IsNullOrEmpty(aa.Klasor)) Ayarlar.Klasor = aa.Klasor;
             if (KendiligindenYerles(aa)) return;
             bool acik;
             Mutex tekOrnek = new Mutex(true,
-                kuru ? @"Local\NordeLin.kuru." + Guid.NewGuid().ToString("N") : MutexAd, out acik);
+                aa.Kuru ? @"Local\NordeLin.kuru." + Guid.NewGuid().ToString("N") : MutexAd, out acik);
             // A restarted copy launched with --tasindi may start while the previous instance is
             // still exiting, so it waits up to 20 s for the mutex instead of signalling; an
             // abandoned mutex means the old owner died, which still counts as acquired.
-            if (!acik && tasindi) { try { acik = tekOrnek.WaitOne(TasindiBeklemeMs); } catch (AbandonedMutexException) { acik = true; } }
+            if (!acik && aa.Tasindi) { try { acik = tekOrnek.WaitOne(TasindiBeklemeMs); } catch (AbandonedMutexException) { acik = true; } }
             if (!acik) { GosterIsaretle(); return; }
             // The ".eski" file next to the executable is left behind by an update; it is deleted
             // in the background because the old process may still hold it open.
@@ -60,26 +54,26 @@ namespace NordeLin {
             Application.SetCompatibleTextRenderingDefault(false);
 
             Ayarlar ayarlar = Ayarlar.Yukle();
-            if (sunucu != null) SunucuAdresiniUygula(ayarlar, sunucu);
+            if (aa.Sunucu != null) SunucuAdresiniUygula(ayarlar, aa.Sunucu);
             // Settings that were migrated on load are written back once; failures are ignored so a
             // read-only profile does not block startup.
-            if (!kuru && ayarlar.Yukseltildi) { try { ayarlar.Kaydet(); } catch { } }
-            if (!kuru && ayarlar.WindowsIleBaslat) { try { ayarlar.WindowsIleBaslatUygula(); } catch { } }
+            if (!aa.Kuru && ayarlar.Yukseltildi) { try { ayarlar.Kaydet(); } catch { } }
+            if (!aa.Kuru && ayarlar.WindowsIleBaslat) { try { ayarlar.WindowsIleBaslatUygula(); } catch { } }
             // The registry entry is written only for the default installed copy with embedded
             // settings, not for portable profiles or dry runs.
-            if (!kuru && string.IsNullOrEmpty(profil) && Ayarlar.GomuluVar
+            if (!aa.Kuru && string.IsNullOrEmpty(aa.Klasor) && Ayarlar.GomuluVar
                     && KaliciKlasor.KalicidaMi(Application.ExecutablePath, KaliciKlasor.VarsayilanKlasor()))
                 try { Kurulum.KayitYaz(new HkcuKayitDefteri(), Application.ExecutablePath, "0.5.8", Ayarlar.VarsayilanSunucu, DateTime.Now); } catch { }
             Yazici yazici = new Yazici(ayarlar);
-            yazici.Kuru = kuru;
-            if (kuru && !string.IsNullOrEmpty(aa.Hedef)) yazici.GelistirmeHedef(aa.Hedef);
+            yazici.Kuru = aa.Kuru;
+            if (aa.Kuru && !string.IsNullOrEmpty(aa.Hedef)) yazici.GelistirmeHedef(aa.Hedef);
             Motor motor = new Motor(ayarlar, yazici);
-            if (kuru) motor.TarayicidaAc = u => true; // arayüz geliştirmede sekme açılmaz
-            var form = new AnaForm(ayarlar, motor, yazici, tepsi);
-            if (kuru && !string.IsNullOrEmpty(sayfa)) form.GelistirmeSayfasi(sayfa);
+            if (aa.Kuru) motor.TarayicidaAc = u => true; // arayüz geliştirmede sekme açılmaz
+            var form = new AnaForm(ayarlar, motor, yazici, aa.Tepsi);
+            if (aa.Kuru && !string.IsNullOrEmpty(aa.Sayfa)) form.GelistirmeSayfasi(aa.Sayfa);
 
             // Otomatik güncelleme (kurulu kopyada — taşınabilir modun oto kuruluşu yok)
-            if (!kuru && string.IsNullOrEmpty(profil)) {
+            if (!aa.Kuru && string.IsNullOrEmpty(aa.Klasor)) {
                 Guncelleyici = new Guncelleyici(() => SunucuKoku(ayarlar), motor.Surum,
                     Application.ExecutablePath, null);
                 // When the updater needs the process to exit, the message loop is ended, so the
