@@ -21,8 +21,8 @@ namespace NordeLin {
         // Yeniden açılışta kullanılacak komut satırı: kalan argümanlar
         // ve --tasindi bayrağı.
         internal static string YenidenAcmaArgumanlari() {
-            string vt = KaliciKlasor.ArgumanlariBirlestir(Argumanlar);
-            return (vt.Length > 0 ? vt + " " : "") + "--tasindi";
+            string kalanlar = KaliciKlasor.ArgumanlariBirlestir(Argumanlar);
+            return (kalanlar.Length > 0 ? kalanlar + " " : "") + "--tasindi";
         }
 
         [STAThread]
@@ -125,13 +125,13 @@ namespace NordeLin {
                 string klasor = KaliciKlasor.VarsayilanKlasor();
                 string yeniExe = KaliciKlasor.KaliciExe(klasor);
                 IKayitDefteri kayit = new HkcuKayitDefteri();
-                YerlesmeKarari tekAdim = Kurulum.Karar(Ayarlar.GomuluVar, aa.Kuru,
+                YerlesmeKarari karar = Kurulum.Karar(Ayarlar.GomuluVar, aa.Kuru,
                     !string.IsNullOrEmpty(aa.Klasor), exe, klasor,
                     KaliciKlasor.IndirilenlerKlasoru(), Path.GetTempPath(),
                     File.Exists(yeniExe), Kurulum.KayitliSurum(kayit), "0.5.8");
                 // Returning false lets Main continue normally in the current location.
-                if (tekAdim == YerlesmeKarari.Yerlesme) return false;
-                if (tekAdim == YerlesmeKarari.KaliciyiAc)
+                if (karar == YerlesmeKarari.Yerlesme) return false;
+                if (karar == YerlesmeKarari.KaliciyiAc)
                     return GosterIsaretle() || Baslat(yeniExe,
                         Kurulum.AcmaArgumanlari(aa.Kalanlar, aa.Tepsi));
                 // Yer değiştirme aşamasına giren tek bir örnek vardır
@@ -145,7 +145,7 @@ namespace NordeLin {
                 // The running permanent copy is asked to close (up to 10 s) before its files are
                 // replaced.
                 Kurulum.CalisaniKapat(MutexAd, yeniExe, KapatBeklemeMs);
-                YerlesmeSonucu kayitli = Kurulum.Yerles(new YerlesmeOrtami {
+                YerlesmeSonucu sonuc = Kurulum.Yerles(new YerlesmeOrtami {
                     Exe = exe, KaliciKlasor = klasor,
                     Masaustu = KaliciKlasor.MasaustuKlasoru(),
                     BaslatMenusu = Kurulum.BaslatMenusuKlasoru(),
@@ -154,7 +154,7 @@ namespace NordeLin {
                     Sunucu = ayarlar.SunucuAdresi,
                     GomuluSunucu = Ayarlar.VarsayilanSunucu,
                     Surum = "0.5.8", Bugun = DateTime.Now });
-                return Baslat(kayitli.YeniExe,
+                return Baslat(sonuc.YeniExe,
                     Kurulum.YeniOrnekArgumanlari(exe, aa.Kalanlar, aa.Tepsi));
             } catch (Exception) { return false;
             } finally { if (yerlesmeKilidi != null) { if (kilitli) { try { yerlesmeKilidi.ReleaseMutex(); } catch { } } yerlesmeKilidi.Dispose(); } }
